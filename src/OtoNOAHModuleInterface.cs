@@ -8,18 +8,19 @@ namespace OtoNOAH
     /// </summary>
     public static class OtoNOAHModuleInterface
     {
+        private static readonly string AssemblyFolder = Path.GetDirectoryName(typeof(OtoNOAHModuleInterface).Assembly.Location);
+
         /// <summary>
         /// The settings file, OtoNOAH.ini.
         /// </summary>
-        public static string IniFilename1 = Path.Combine(Path.GetDirectoryName(typeof(OtoNOAHModuleInterface).Assembly.Location), "OtoNOAH.ini");
+        public static string IniFilename1 = Path.Combine(AssemblyFolder, "OtoNOAH.ini");
 
         /// <summary>
         /// Appends a time-stamped line to OtoNOAH.log.
         /// </summary>
         public static void LogToFile(string message)
         {
-            string logFile = Path.Combine(Path.GetDirectoryName(typeof(OtoNOAHModuleInterface).Assembly.Location), "OtoNOAH.log");
-            File.AppendAllText(logFile, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + message + Environment.NewLine);
+            File.AppendAllText(Path.Combine(AssemblyFolder, "OtoNOAH.log"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + message + Environment.NewLine);
         }
     }
 }

@@ -86,8 +86,8 @@ namespace OtoNOAH.Tests
             ini.Write("Registration", "IsRegistered", "true");
             ini.Write("Registration", "New", "4");
             lines[4] = "IsRegistered=true";
-            lines[5] = "After=2\nNew=4";
-            Assert.Equal(string.Join("\n", lines) + "\n", File.ReadAllText(OtoNOAHModuleInterface.IniFilename1));
+            lines[5] = "After=2" + Environment.NewLine + "New=4";
+            Assert.Equal(string.Join(Environment.NewLine, lines) + Environment.NewLine, File.ReadAllText(OtoNOAHModuleInterface.IniFilename1));
         }
     }
 }
